@@ -7,5 +7,10 @@ namespace Common.Exceptions {
     public class GalleryTypeWrongException : Exception {
         public GalleryTypeWrongType WrongType{ get; set; }
         public String GalleryDataFileName { get; set; }
+
+        public GalleryTypeWrongException(GalleryTypeWrongType wrongType, string galleryDataFileName, string message) : base(message) {
+            WrongType = wrongType;
+            GalleryDataFileName = galleryDataFileName;
+        }
     }
 }

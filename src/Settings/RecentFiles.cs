@@ -220,6 +220,12 @@ namespace Common.Settings
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static void InitializeInstance(object instance)
+        {
+            // Stands where the base constructor call was; C# already makes that call.
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void LoadDocument(object document, object path)
         {
             ((XmlDocument)document).Load((string)path);

@@ -1,0 +1,30 @@
+using System;
+using System.IO;
+using System.Text;
+using Common.Utilities;
+
+namespace Example
+{
+    /// <summary>
+    /// Does a host's part: prints the MD5 of the file named on the command line, saves its text
+    /// encrypted beside it and reads it back.
+    /// </summary>
+    class Program
+    {
+        private static readonly string FILE_HEADER = "CommonExample";
+        private static readonly string ROOT_ELEMENT = "ExampleFile";
+        private static readonly string KEY = "example key";
+        private static readonly byte[] IV = Encoding.ASCII.GetBytes("0123456789abcdef");
+
+        static void Main(string[] args)
+        {
+            string filename = args[0];
+            Console.WriteLine("MD5: " + Md5Crypter.MD5OfFile(filename));
+
+            string encryptedFilename = filename + ".xml";
+            XmlCrypter.EncryptXmlStringAndSave(File.ReadAllText(filename), FILE_HEADER, ROOT_ELEMENT, KEY, IV, encryptedFilename);
+            Console.WriteLine("Saved encrypted: " + encryptedFilename);
+            Console.WriteLine("Decrypted: " + XmlCrypter.GetDecryptedStringFromXml(encryptedFilename, FILE_HEADER, ROOT_ELEMENT, KEY, IV));
+        }
+    }
+}
