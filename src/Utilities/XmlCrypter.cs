@@ -145,7 +145,7 @@ namespace Common.Utilities
             }
             else
             {
-                string mystr = strT.Substring(strT.Length - 3);
+                string mystr = strT.Substring(strT.Length - (isUserGallery ? "UserCreator" : "Creator").Length);
 
                 //用后缀判断这是系统图库还是用户图库
                 if (isUserGallery)
@@ -160,7 +160,7 @@ namespace Common.Utilities
                     throw new Common.Exceptions.GalleryTypeWrongException(Common.Exceptions.GalleryTypeWrongType.System, filename, "");
                 }
 
-                decryptedDataFromXmlT = strT.Substring(0, strT.Length - 3);
+                decryptedDataFromXmlT = strT.Substring(0, strT.Length - mystr.Length);
             }
 
             return decryptedDataFromXmlT;
