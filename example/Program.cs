@@ -1,13 +1,14 @@
 using System;
 using System.IO;
 using System.Text;
+using Common.Settings;
 using Common.Utilities;
 
 namespace Example
 {
     /// <summary>
     /// Does a host's part: prints the MD5 of the file named on the command line, saves its text
-    /// encrypted beside it and reads it back.
+    /// encrypted beside it and reads it back, then adds it to its recent files and lists them.
     /// </summary>
     class Program
     {
@@ -25,6 +26,20 @@ namespace Example
             XmlCrypter.EncryptXmlStringAndSave(File.ReadAllText(filename), FILE_HEADER, ROOT_ELEMENT, KEY, IV, encryptedFilename);
             Console.WriteLine("Saved encrypted: " + encryptedFilename);
             Console.WriteLine("Decrypted: " + XmlCrypter.GetDecryptedStringFromXml(encryptedFilename, FILE_HEADER, ROOT_ELEMENT, KEY, IV));
+
+            // The example's own settings file starts as a copy of the shipped empty one.
+            string settingsFilename = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ExampleRecentFiles.xml");
+            if (!File.Exists(settingsFilename))
+            {
+                File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "RecentFiles.xml"), settingsFilename);
+            }
+            RecentFiles recentFiles = new RecentFiles(settingsFilename);
+            recentFiles.InsertRecentFile(Path.GetFullPath(filename));
+            Console.WriteLine("Recent files, newest last:");
+            foreach (string recentFile in recentFiles.RecentFilesList)
+            {
+                Console.WriteLine("  " + recentFile);
+            }
         }
     }
 }
