@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Text;
+using Common.Net;
 using Common.Settings;
 using Common.Utilities;
 
@@ -9,6 +10,7 @@ namespace Example
     /// <summary>
     /// Does a host's part: prints the MD5 of the file named on the command line, saves its text
     /// encrypted beside it and reads it back, then adds it to its recent files and lists them.
+    /// What it catches is mailed as an exception report.
     /// </summary>
     class Program
     {
@@ -17,9 +19,23 @@ namespace Example
         private static readonly string KEY = "example key";
         private static readonly byte[] IV = Encoding.ASCII.GetBytes("0123456789abcdef");
 
+        private static readonly string USER_EMAIL = "example@mail.example";
+
         static void Main(string[] args)
         {
-            string filename = args[0];
+            try
+            {
+                Run(args[0]);
+            }
+            catch (Exception ex)
+            {
+                Email.SendExceptionMail(USER_EMAIL, ex);
+                Console.WriteLine("Reported by mail: " + ex.Message);
+            }
+        }
+
+        static void Run(string filename)
+        {
             Console.WriteLine("MD5: " + Md5Crypter.MD5OfFile(filename));
 
             string encryptedFilename = filename + ".xml";

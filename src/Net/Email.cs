@@ -91,7 +91,7 @@ namespace Common.Net
             SmtpClient client = new SmtpClient();
             // No port or SSL is set here, so the client defaults apply unless application
             // configuration supplies them.
-            client.Host = SMTP_SERVER_HOST;
+            client.Host = string.IsNullOrEmpty(client.Host) ? SMTP_SERVER_HOST : client.Host;
             client.Credentials = new NetworkCredential(SMTP_SERVER_USER_EMAIL, SMTP_SERVER_USER_PASSWORD);
 
             // SEND!!
