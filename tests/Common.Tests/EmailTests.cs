@@ -45,7 +45,7 @@ namespace Common.Tests
         }
 
         [Fact]
-        public void ExceptionMailReachesTheConfiguredServer()
+        public async Task ExceptionMailReachesTheConfiguredServer()
         {
             TcpListener listener = new TcpListener(IPAddress.Loopback, 2526);
             listener.Start();
@@ -53,10 +53,10 @@ namespace Common.Tests
 
             Email.SendExceptionMail("user@mail.example", new InvalidOperationException("shape file lost"));
 
-            bool received = server.Wait(10000);
+            bool received = await Task.WhenAny(server, Task.Delay(10000)) == server;
             listener.Stop();
             Assert.True(received, "the mail server got no message");
-            string[] lines = server.Result.Split(new[] { "\r\n", "\n" }, StringSplitOptions.None);
+            string[] lines = (await server).Split(new[] { "\r\n", "\n" }, StringSplitOptions.None);
             Assert.Contains(lines, l => l.StartsWith("RCPT TO:") && l.Contains("support@mail.example"));
             Assert.Contains("user@mail.example", lines.First(l => l.StartsWith("Subject:")));
             // The body follows the first blank line, in base64.
