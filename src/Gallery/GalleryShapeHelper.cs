@@ -26,8 +26,9 @@ namespace Common.Gallery
 
         public static string GetImageShapeInfo(string filename) {
             string jpgInBase64 = null;
+            FileStream f = null;
             try {
-                FileStream f = new FileStream(filename, FileMode.Open, FileAccess.Read);
+                f = new FileStream(filename, FileMode.Open, FileAccess.Read);
                 byte[] buffer=null;
                 BinaryReader br = new BinaryReader(f);
                 // The cast to int limits reads to files under 2 GB; larger lengths overflow.
@@ -36,6 +37,8 @@ namespace Common.Gallery
                 br.Close();
                 f.Close();
             } catch (Exception) {
+                if (f != null)
+                    f.Close();
                 // The original exception is dropped; only the file name is carried in the message.
                 throw new Exception("convert image file to text failed, file : "+ filename);
             }
@@ -207,13 +210,14 @@ namespace Common.Gallery
                                     continue;
                                 if (!((XmlNode)pathnode).Name.ToUpper().Equals("STREAMGEOMETRY"))
                                     continue;
-                                // A StreamGeometry without a Transform attribute throws here and
-                                // makes the drawing return null.
-                                transformString = ((XmlNode)pathnode).Attributes["Transform"].InnerText.Trim();
+                                // A StreamGeometry without a Transform attribute keeps its data
+                                // untransformed.
+                                transformString = ((XmlNode)pathnode).Attributes["Transform"]?.InnerText.Trim();
                                 Geometry pathData = Geometry.Parse(((XmlNode)pathnode).Attributes["Data"].InnerText.Trim());
                                 pathGeometry = new PathGeometry();
                                 pathGeometry.AddGeometry(pathData);
-                                pathGeometry.Transform = Transform.Parse(transformString);
+                                if (transformString != null)
+                                    pathGeometry.Transform = Transform.Parse(transformString);
                                 // Only the last StreamGeometry found is kept; earlier ones are
                                 // overwritten.
                                 child = pathGeometry;

@@ -13,7 +13,6 @@ namespace Common.Net
         private static readonly string SMTP_SERVER_HOST = "smtp.mail.example";
         private static readonly string EXCEPTION_EMAIL_TO = "support@mail.example";
         private static readonly string SMTP_SERVER_USER_EMAIL = "noreply@mail.example";
-        private static readonly string SMTP_SERVER_USER_PASSWORD = "<SMTP_PASSWORD>";
 
         /// <summary>
         /// Any failure while building or sending the report is swallowed, so a caller never sees an
@@ -64,9 +63,7 @@ namespace Common.Net
             mail.Subject = subject;
             mail.SubjectEncoding = utf8;
             mail.Body = body;
-            // The body is sent as HTML, so the newline characters added above do not show as line
-            // breaks in most mail readers.
-            mail.IsBodyHtml = true;
+            mail.IsBodyHtml = false;
             mail.BodyEncoding = utf8;
 
             // Attachment instance
@@ -89,10 +86,10 @@ namespace Common.Net
 
             // SMTP instance
             SmtpClient client = new SmtpClient();
-            // No port or SSL is set here, so the client defaults apply unless application
-            // configuration supplies them.
+            // No port, SSL or credentials are set here: the client takes them, with the host, from
+            // application configuration (system.net/mailSettings/smtp/network), and sends no
+            // credentials when none are configured.
             client.Host = string.IsNullOrEmpty(client.Host) ? SMTP_SERVER_HOST : client.Host;
-            client.Credentials = new NetworkCredential(SMTP_SERVER_USER_EMAIL, SMTP_SERVER_USER_PASSWORD);
 
             // SEND!!
             client.Send(mail);

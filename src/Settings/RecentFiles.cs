@@ -44,9 +44,8 @@ namespace Common.Settings
             }
             catch (Exception exception)
             {
-                // File.Copy is called without overwrite, so it throws if the target file already
-                // exists. Any exception from this copy is not caught here and leaves the
-                // constructor.
+                // The template overwrites a settings file that failed to load. Any exception from
+                // this copy is not caught here and leaves the constructor.
                 RecentFiles.CopyFile(RecentFiles.ConcatStrings(RecentFiles.GetCurrentDirectory(), RecentFiles.GetResourceString(1300)), filePathname);
                 try
                 {
@@ -98,7 +97,7 @@ namespace Common.Settings
                     // make the list longer than 36.
                     RecentFiles.RemoveItemAt(this._recentFilesList, 0);
                 }
-                this._recentFilesList.Add(pathname);
+                this._recentFilesList.Add((string)RecentFiles.TrimString(pathname));
                 // The count element is written before the numbered entries, and the reader uses it
                 // to know how many entries to read.
                 RecentFiles.SetInnerText(RecentFiles.GetChildElement(RecentFiles.GetChildElement(this._xmlRecentFiles, RecentFiles.GetResourceString(1436)), RecentFiles.GetResourceString(1462)), RecentFiles.GetCount(this._recentFilesList).ToString());
@@ -252,7 +251,7 @@ namespace Common.Settings
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void CopyFile(object source, object destination)
         {
-            File.Copy((string)source, (string)destination);
+            File.Copy((string)source, (string)destination, true);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

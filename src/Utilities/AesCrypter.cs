@@ -92,7 +92,7 @@ public class AesCrypter
 		#endregion
 		#region Private Function
 		/// <summary>
-		/// Pads or cuts the key to 32 characters and returns its UTF-8 bytes.
+		/// Pads or cuts the key to 32 characters and returns the first 32 of its UTF-8 bytes.
 		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private byte[] CreateKeyBytes(string key)
@@ -102,7 +102,9 @@ public class AesCrypter
 				key = string.Concat(key, (string)LookupString(542));
 			}
 			key = key.Substring(0, 32);
-			return System.Text.Encoding.UTF8.GetBytes(key);
+			byte[] keyBytes = System.Text.Encoding.UTF8.GetBytes(key);
+			Array.Resize(ref keyBytes, 32);
+			return keyBytes;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]

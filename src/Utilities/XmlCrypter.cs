@@ -155,7 +155,7 @@ namespace Common.Utilities
                         throw new Common.Exceptions.GalleryTypeWrongException(Common.Exceptions.GalleryTypeWrongType.User, filename, "");
                     }
                 }
-                else if (!mystr.Equals("Creator"))
+                else if (!mystr.Equals("Creator") || strT.EndsWith("UserCreator"))
                 {
                     throw new Common.Exceptions.GalleryTypeWrongException(Common.Exceptions.GalleryTypeWrongType.System, filename, "");
                 }

@@ -27,9 +27,15 @@ namespace Common.Tests
                 while ((line = reader.ReadLine()) != null && !line.StartsWith("QUIT"))
                 {
                     received.AppendLine(line);
+                    if (line.StartsWith("EHLO"))
+                    {
+                        writer.WriteLine("250-localhost");
+                        writer.WriteLine("250 AUTH PLAIN");
+                        continue;
+                    }
                     if (!line.StartsWith("DATA"))
                     {
-                        writer.WriteLine("250 OK");
+                        writer.WriteLine(line.StartsWith("AUTH") ? "235 OK" : "250 OK");
                         continue;
                     }
                     writer.WriteLine("354 End data with <CR><LF>.<CR><LF>");
@@ -58,6 +64,8 @@ namespace Common.Tests
             Assert.True(received, "the mail server got no message");
             string[] lines = (await server).Split(new[] { "\r\n", "\n" }, StringSplitOptions.None);
             Assert.Contains(lines, l => l.StartsWith("RCPT TO:") && l.Contains("support@mail.example"));
+            // The account of the application configuration, not one built into the library.
+            Assert.Contains("AUTH PLAIN " + Convert.ToBase64String(Encoding.UTF8.GetBytes("\0noreply@mail.example\0test password")), lines);
             Assert.Contains("user@mail.example", lines.First(l => l.StartsWith("Subject:")));
             // The body follows the first blank line, in base64.
             string body = Encoding.UTF8.GetString(Convert.FromBase64String(string.Concat(lines.SkipWhile(l => l != "").Skip(1))));

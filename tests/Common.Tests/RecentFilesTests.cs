@@ -42,6 +42,25 @@ namespace Common.Tests
         }
 
         [Fact]
+        public void AFileThatFailsToLoadIsOverwrittenByTheTemplate()
+        {
+            // The template is named by the current directory followed by GetString(1300).
+            string template = Environment.CurrentDirectory + ResourceStrings.ResourceStrings.GetString(1300);
+            File.Copy(this._file, template, true);
+            File.WriteAllText(this._file, "not a settings file");
+            try
+            {
+                RecentFiles recentFiles = new RecentFiles(this._file);
+                recentFiles.InsertRecentFile("a");
+                Assert.Equal(new[] { "a" }, recentFiles.RecentFilesList);
+            }
+            finally
+            {
+                File.Delete(template);
+            }
+        }
+
+        [Fact]
         public void DeleteTakesOutOnlyAListedPath()
         {
             RecentFiles recentFiles = new RecentFiles(this._file);

@@ -14,7 +14,8 @@ namespace Common.Tests
         [Fact]
         public void AesEncryptThenDecryptGivesTheTextBack()
         {
-            foreach (string key in new[] { "short", "a key that is longer than thirty-two characters" })
+            // A key of non-ASCII characters has more UTF-8 bytes than characters.
+            foreach (string key in new[] { "short", "a key that is longer than thirty-two characters", "図形の鍵" })
             {
                 AesCrypter crypter = new AesCrypter(key, IV);
                 string encrypted = crypter.Encrypt("<shape>text</shape>");

@@ -56,6 +56,9 @@ namespace Common.Tests
             GalleryTypeWrongException wrongType = Assert.Throws<GalleryTypeWrongException>(() => XmlCrypter.GetDecryptedStringFromXml(file, HEADER, ROOT, KEY, IV, true, true));
             Assert.Equal(GalleryTypeWrongType.User, wrongType.WrongType);
             Assert.Equal(file, wrongType.GalleryDataFileName);
+            // "UserCreator" ends in "Creator" too.
+            wrongType = Assert.Throws<GalleryTypeWrongException>(() => XmlCrypter.GetDecryptedStringFromXml(Save("user.xml", true, true), HEADER, ROOT, KEY, IV, true, false));
+            Assert.Equal(GalleryTypeWrongType.System, wrongType.WrongType);
 
             XmlDocument doc = new XmlDocument();
             doc.Load(file);
