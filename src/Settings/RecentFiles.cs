@@ -36,7 +36,6 @@ namespace Common.Settings
             // Capacity matches the limit of 36 entries, so the list does not grow past its first
             // allocation.
             this._recentFilesList = new List<string>(36);
-            RecentFiles.InitializeInstance(this);
             this._filepathname = filePathname;
             try
             {
@@ -157,19 +156,19 @@ namespace Common.Settings
             {
                 this.ReadRecentFilesList();
                 StringBuilder stringBuilder = new StringBuilder();
-                int num;
-                for (num = 0; num < RecentFiles.GetCount(this._recentFilesList); num++)
+                int index;
+                for (index = 0; index < RecentFiles.GetCount(this._recentFilesList); index++)
                 {
-                    if (RecentFiles.StringEquals(RecentFiles.TrimString(pathname), this._recentFilesList[num]))
+                    if (RecentFiles.StringEquals(RecentFiles.TrimString(pathname), this._recentFilesList[index]))
                     {
                         break;
                     }
                 }
                 // When the path is not found nothing is removed, but the file is still rewritten
                 // and saved with the same content.
-                if (num < RecentFiles.GetCount(this._recentFilesList))
+                if (index < RecentFiles.GetCount(this._recentFilesList))
                 {
-                    RecentFiles.RemoveItemAt(this._recentFilesList, num);
+                    RecentFiles.RemoveItemAt(this._recentFilesList, index);
                 }
                 RecentFiles.SetInnerText(RecentFiles.GetChildElement(RecentFiles.GetChildElement(this._xmlRecentFiles, RecentFiles.GetResourceString(1436)), RecentFiles.GetResourceString(1462)), RecentFiles.GetCount(this._recentFilesList).ToString());
                 for (int i = RecentFiles.GetCount(this._recentFilesList) - 1; i >= 0; i--)
@@ -216,12 +215,6 @@ namespace Common.Settings
             {
                 throw new Exception((string)RecentFiles.GetResourceString(1726));
             }
-        }
-
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static void InitializeInstance(object instance)
-        {
-            // Stands where the base constructor call was; C# already makes that call.
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
