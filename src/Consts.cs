@@ -115,9 +115,9 @@ namespace Common
 		#endregion
 		#region Redirect
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static object LookupString(int o)
+		internal static object LookupString(int id)
 		{
-			return ResourceStrings.ResourceStrings.GetString(o);
+			return ResourceStrings.ResourceStrings.GetString(id);
 		}
 		#endregion
     }

@@ -186,9 +186,9 @@ public class AesCrypter
 		#endregion
 		#region Redirects
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static object LookupString(int o)
+		internal static object LookupString(int id)
 		{
-			return ResourceStrings.ResourceStrings.GetString(o);
+			return ResourceStrings.ResourceStrings.GetString(id);
 		}
 		#endregion
 	}

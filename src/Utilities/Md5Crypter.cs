@@ -22,8 +22,8 @@ namespace Common.Utilities
                         {
                                 // Throws for an unknown encoding name, and GetBytes throws on a
                                 // null str.
-                                Encoding a=Encoding.GetEncoding(encodingName);
-                                byte[] inputBytes=a.GetBytes(str);
+                                Encoding encoding=Encoding.GetEncoding(encodingName);
+                                byte[] inputBytes=encoding.GetBytes(str);
  
                                 //MD5的计算是以字节为单位的
                                 MD5 md5=new MD5CryptoServiceProvider();
@@ -94,8 +94,8 @@ namespace Common.Utilities
                 {
                         try
                         {
-                                Encoding a=Encoding.GetEncoding(encodingCodepage);
-                                byte[] inputBytes=a.GetBytes(str);
+                                Encoding encoding=Encoding.GetEncoding(encodingCodepage);
+                                byte[] inputBytes=encoding.GetBytes(str);
  
                                 //MD5的计算是以字节为单位的
                                 MD5 md5=new MD5CryptoServiceProvider();
