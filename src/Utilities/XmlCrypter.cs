@@ -20,33 +20,32 @@ namespace Common.Utilities
         /// <param name="isUserGallery">用户图库文件</param>
         public static void EncryptXmlStringAndSave(string xmlString, string fileHeaderString, string rootElementName, string key, byte[] iv, string saveFilename, long picSize = -1, string picBase64=null, bool isGallery=false, bool isUserGallery=false)
         {
-            string XmlEant="";
-            string XmlEMd5;
+            string encryptedContent;
+            string contentMd5;
             //参数xmlString表示要加密哪一个字符串
             //参数key表示用来加密的密钥
-            string str="";
+            string str;
             if (isGallery)
             {
-                string tempStr = "Creator";
+                string marker = "Creator";
                 if (isUserGallery)
                 {
-                    tempStr = "UserCreator";
+                    marker = "UserCreator";
                 }
-                str = xmlString + tempStr;
+                str = xmlString + marker;
             } else
             {
                 str = xmlString;
             }
-            var tempCrypter = new AesCrypter(key, iv);
-            XmlEant = tempCrypter.Encrypt(str.Trim());
-            XmlEMd5 = Md5Crypter.MD5OfStringUTF8(XmlEant);
+            encryptedContent = new AesCrypter(key, iv).Encrypt(str.Trim());
+            contentMd5 = Md5Crypter.MD5OfStringUTF8(encryptedContent);
 
             //创造实例化XmlDocument对象
             var doc = new XmlDocument();
 
             //声明结点，并对结点进行初始化
-            var ThisGallerystr = "<" + rootElementName + "><Header>" + fileHeaderString + "</Header></" + rootElementName + ">";
-            doc.LoadXml(ThisGallerystr);
+            var headerXml = "<" + rootElementName + "><Header>" + fileHeaderString + "</Header></" + rootElementName + ">";
+            doc.LoadXml(headerXml);
 
             //创建根结点
             try
@@ -54,11 +53,11 @@ namespace Common.Utilities
                 XmlNode root = doc[rootElementName];//得到根节点
 
                 var xe1 = doc.CreateElement("Md5");//定义子节点
-                xe1.InnerText = XmlEMd5;//添加节点值
+                xe1.InnerText = contentMd5;//添加节点值
                 root.AppendChild(xe1);  //向根结点添加结点值
                 
                 var xe2 = doc.CreateElement("Content");//定义子节点2
-                xe2.InnerText = XmlEant;//添加节点值
+                xe2.InnerText = encryptedContent;//添加节点值
                 root.AppendChild(xe2);  //向根结点添加结点值
 
                 if (picSize > 0 && picBase64 != null)
@@ -107,15 +106,15 @@ namespace Common.Utilities
             System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public static string GetDecryptedStringFromXml(string filename, string fileHeaderString, string rootElementName, string key, byte[] iv, bool isGallery = false, bool isUserGallery = false)
         {
-            var docT = new XmlDocument();
+            var doc = new XmlDocument();
 
-            string strT;
+            string decryptedString;
 
-            string decryptedDataFromXmlT;
+            string decryptedDataFromXml;
             
             try
             {
-                docT.Load(filename);//加载要解密的xml文档
+                doc.Load(filename);//加载要解密的xml文档
             }
             catch (Exception ex)
             {
@@ -123,47 +122,47 @@ namespace Common.Utilities
             }
 
 
-            if (!(docT[rootElementName]["Header"].InnerText.Trim().Equals(fileHeaderString)))
+            if (!(doc[rootElementName]["Header"].InnerText.Trim().Equals(fileHeaderString)))
             {//如果该xml文件不是规定的加密信息的xml，则报异常
                 throw new Exception("解密参数文件校验失败");
             }
 
-            string md5FromXmlT = docT[rootElementName]["Md5"].InnerText.Trim();//得到XML文档中的MD5值
-            string contentFromXmlT = docT[rootElementName]["Content"].InnerText.Trim();//得到XML文档中的密文信息
+            string md5FromXml = doc[rootElementName]["Md5"].InnerText.Trim();//得到XML文档中的MD5值
+            string contentFromXml = doc[rootElementName]["Content"].InnerText.Trim();//得到XML文档中的密文信息
 
-            if (!md5FromXmlT.Equals(Md5Crypter.MD5OfStringUTF8(contentFromXmlT)))
+            if (!md5FromXml.Equals(Md5Crypter.MD5OfStringUTF8(contentFromXml)))
             {
                 throw new Common.Exceptions.Md5VerifyFailedException("MD5校验失败");
             }
 
             //开始解密
-            strT = new AesCrypter(key, iv).Decrypt(contentFromXmlT);
+            decryptedString = new AesCrypter(key, iv).Decrypt(contentFromXml);
 
             if (!isGallery)
             {
-                decryptedDataFromXmlT = strT;
+                decryptedDataFromXml = decryptedString;
             }
             else
             {
-                string mystr = strT.Substring(strT.Length - (isUserGallery ? "UserCreator" : "Creator").Length);
+                string marker = decryptedString.Substring(decryptedString.Length - (isUserGallery ? "UserCreator" : "Creator").Length);
 
                 //用后缀判断这是系统图库还是用户图库
                 if (isUserGallery)
                 {
-                    if (!mystr.Equals("UserCreator"))
+                    if (!marker.Equals("UserCreator"))
                     {
                         throw new Common.Exceptions.GalleryTypeWrongException(Common.Exceptions.GalleryTypeWrongType.User, filename, "");
                     }
                 }
-                else if (!mystr.Equals("Creator") || strT.EndsWith("UserCreator"))
+                else if (!marker.Equals("Creator") || decryptedString.EndsWith("UserCreator"))
                 {
                     throw new Common.Exceptions.GalleryTypeWrongException(Common.Exceptions.GalleryTypeWrongType.System, filename, "");
                 }
 
-                decryptedDataFromXmlT = strT.Substring(0, strT.Length - mystr.Length);
+                decryptedDataFromXml = decryptedString.Substring(0, decryptedString.Length - marker.Length);
             }
 
-            return decryptedDataFromXmlT;
+            return decryptedDataFromXml;
         }
     }
 }
