@@ -50,26 +50,26 @@ namespace Common.Gallery
         public static string GetSvgXamlShapeInfo(XmlDocument xmlXaml)
         {
             string shapeData;
-            PathGeometry accomulatedGeometry = null;
+            PathGeometry accumulatedGeometry = null;
             List<Geometry> geometryGroup = GetXamlDrawingGroupsGeometries(xmlXaml);
             foreach (Geometry geo in geometryGroup) {
-                if (accomulatedGeometry == null) {
+                if (accumulatedGeometry == null) {
                     // The first geometry is flattened rather than used as is, so the loop always
                     // holds a PathGeometry; a group with no transform combines to a
                     // CombinedGeometry-derived result, and the cast would give null for anything
                     // else.
-                    accomulatedGeometry = geo.GetFlattenedPathGeometry(Consts.ToleranceOfSvg2Xaml, ToleranceType.Absolute) as PathGeometry;
+                    accumulatedGeometry = geo.GetFlattenedPathGeometry(Consts.ToleranceOfSvg2Xaml, ToleranceType.Absolute) as PathGeometry;
                     continue;
                 }
                 // Union merges overlapping outlines into one filled area, so the gallery shape has
                 // no inner seams; each combine is flattened with the same absolute tolerance.
-                accomulatedGeometry = Geometry.Combine(accomulatedGeometry, geo, GeometryCombineMode.Union, null, Consts.ToleranceOfSvg2Xaml, ToleranceType.Absolute) as PathGeometry;
+                accumulatedGeometry = Geometry.Combine(accumulatedGeometry, geo, GeometryCombineMode.Union, null, Consts.ToleranceOfSvg2Xaml, ToleranceType.Absolute) as PathGeometry;
             }
 
-            if (accomulatedGeometry != null) {
+            if (accumulatedGeometry != null) {
                 // Figures.ToString() yields path mini-language text, e.g. "M0,0L10,0L10,10z",
                 // which is what the gallery stores.
-                shapeData = accomulatedGeometry.Figures.ToString();
+                shapeData = accumulatedGeometry.Figures.ToString();
             } else {
                 // An empty group list gives an empty string rather than null, so callers can tell
                 // "no shapes" apart from a failed read.
@@ -126,7 +126,7 @@ namespace Common.Gallery
         /// </summary>
         public static Geometry GetGroupGeometry(XmlNode groupNode)
         {
-            string data;
+            string transformString;
             List<Geometry> geos;
             Geometry lastGeometry;
             PathGeometry pathGeometry;
@@ -135,9 +135,9 @@ namespace Common.Gallery
             try {
                 // A missing Transform attribute makes Attributes["Transform"] null, and the
                 // resulting exception is turned into "no transform".
-                data = groupNode.Attributes["Transform"].InnerText;
+                transformString = groupNode.Attributes["Transform"].InnerText;
             } catch (Exception) {
-                data = null;
+                transformString = null;
             }
             geos = new List<Geometry>();
             pathGeometry = new PathGeometry();
@@ -160,18 +160,18 @@ namespace Common.Gallery
             }
             // With a transform, children are kept as separate figures under one transform instead
             // of being unioned, so overlaps are not merged at this level.
-            if (data != null) {
-                foreach(Geometry geometry2 in geos) {
-                    pathGeometry.AddGeometry(geometry2);
+            if (transformString != null) {
+                foreach(Geometry geometry in geos) {
+                    pathGeometry.AddGeometry(geometry);
                 }
-                pathGeometry.Transform = Transform.Parse(data);
+                pathGeometry.Transform = Transform.Parse(transformString);
                 lastGeometry = pathGeometry;
             } else {
                 lastGeometry = null;
-                foreach (Geometry geometry3 in geos) {
+                foreach (Geometry geometry in geos) {
                     // Without a transform, children are unioned in order; a single child is
                     // returned unchanged.
-                    lastGeometry = (lastGeometry != null) ? Geometry.Combine(lastGeometry, geometry3, GeometryCombineMode.Union, null, Consts.ToleranceOfSvg2Xaml, ToleranceType.Absolute) : geometry3;
+                    lastGeometry = (lastGeometry != null) ? Geometry.Combine(lastGeometry, geometry, GeometryCombineMode.Union, null, Consts.ToleranceOfSvg2Xaml, ToleranceType.Absolute) : geometry;
                 }
             }
             return lastGeometry;
@@ -183,22 +183,22 @@ namespace Common.Gallery
         /// </summary>
         public static Geometry GetGeometryOfGeometryDrawing(XmlNode geometryDrawingNode)
         {
-            string datas;
+            string geometryString;
             Geometry child;
             string transformString;
             PathGeometry pathGeometry;
             if (geometryDrawingNode == null)
                 return null;
             try {
-                datas = geometryDrawingNode.Attributes["Geometry"].InnerText;
+                geometryString = geometryDrawingNode.Attributes["Geometry"].InnerText;
             } catch (Exception) {
-                datas = null;
+                geometryString = null;
             }
             child = null;
 
             try {
-                if (datas != null) {
-                    child = Geometry.Parse(datas);
+                if (geometryString != null) {
+                    child = Geometry.Parse(geometryString);
                     return child;
                 } else {
                     foreach (object node in geometryDrawingNode.ChildNodes) {
