@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Text;
-using System.Net;
 using System.Net.Mail;
 using System.Net.Mime;
 using System.Reflection;
